@@ -8,8 +8,6 @@ using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Data.OleDb;
 
-using Encryption;
-using ResourceData;
 
 public partial class aspx_Login : System.Web.UI.Page
 {
@@ -21,13 +19,13 @@ public partial class aspx_Login : System.Web.UI.Page
 
         if (!IsPostBack)
         {
-            if (!Encryption.Encryption.CheckCPU())
+            if (!Encryption.CheckCPU())
                 Response.Redirect("~\\Register.aspx");
             
             string DataProvider = string.Empty;
             string DataServer = string.Empty;
 
-            string[] line = ResourceData.ResourceData.ReadDataString(string.Empty);
+            string[] line = ResourceData.ReadDataString(string.Empty);
             if (line[0] != null)
             {
                 for (int i = 0; i < line.Length; i++)
@@ -135,7 +133,7 @@ public partial class aspx_Login : System.Web.UI.Page
         string DataProvider = string.Empty;
         string DataServer = string.Empty;
 
-        string[] line = ResourceData.ResourceData.ReadDataString(string.Empty);
+        string[] line = ResourceData.ReadDataString(string.Empty);
         if (line[0] != null)
         {
             for (int i = 0; i < line.Length; i++)

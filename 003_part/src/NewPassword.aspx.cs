@@ -8,7 +8,6 @@ using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Data.OleDb;
 
-using ResourceData;
 
 public partial class aspx_NewPassword : System.Web.UI.Page
 {
@@ -30,11 +29,11 @@ public partial class aspx_NewPassword : System.Web.UI.Page
             ((HtmlTable)this.Form.FindControl("tblTitle")).Style["background-image"] = "url('../images/title-bg.jpg')";
         }
 
-        new Encryption.Authentication().AuthenticateRequest();
+        new Authentication().AuthenticateRequest();
 
         if (!IsPostBack || (Session["Culture"] == null || !Session["Culture"].Equals(((DropDownList)Form.FindControl("ddlLanguage")).SelectedValue)))
         {
-            ResourceText.ResourceText.ContentPlaceHolderString(((ContentPlaceHolder)Form.FindControl("ContentPlaceHolder1")).Controls,
+            ResourceText.ContentPlaceHolderString(((ContentPlaceHolder)Form.FindControl("ContentPlaceHolder1")).Controls,
                 IsPostBack ? ((DropDownList)Form.FindControl("ddlLanguage")).SelectedValue : (Session["Culture"] != null ? Session["Culture"].ToString() : string.Empty));
 
             {
@@ -48,7 +47,7 @@ public partial class aspx_NewPassword : System.Web.UI.Page
     {
         string DataProvider = string.Empty;
         string DataServer = string.Empty;
-        string[] line = ResourceData.ResourceData.ReadDataString(string.Empty);
+        string[] line = ResourceData.ReadDataString(string.Empty);
         if (line[0] != null)
         {
             for (int i = 0; i < line.Length; i++)

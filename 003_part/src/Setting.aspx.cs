@@ -6,7 +6,6 @@ using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 
-using ResourceData;
 
 public partial class aspx_Setting : System.Web.UI.Page
 {
@@ -20,7 +19,7 @@ public partial class aspx_Setting : System.Web.UI.Page
 
         if (!IsPostBack)
         {
-            string[] line = ResourceData.ResourceData.ReadDataString(string.Empty);
+            string[] line = ResourceData.ReadDataString(string.Empty);
             if (line[0] != null)
             {
                 for (int i = 0; i < line.Length; i++)
@@ -36,16 +35,16 @@ public partial class aspx_Setting : System.Web.UI.Page
                     }
                 }
             }
-            txtTimeout.Text = ResourceData.ResourceData.ReadTimeout();
+            txtTimeout.Text = ResourceData.ReadTimeout();
 
             ((HtmlTable)this.Form.FindControl("tblTitle")).Style["background-image"] = "url('../images/title-bg.jpg')";
         }
 
-        new Encryption.Authentication().AuthenticateRequest();
+        new Authentication().AuthenticateRequest();
 
         if (!IsPostBack || (Session["Culture"] == null || !Session["Culture"].Equals(((DropDownList)Form.FindControl("ddlLanguage")).SelectedValue)))
         {
-            ResourceText.ResourceText.ContentPlaceHolderString(((ContentPlaceHolder)Form.FindControl("ContentPlaceHolder1")).Controls,
+            ResourceText.ContentPlaceHolderString(((ContentPlaceHolder)Form.FindControl("ContentPlaceHolder1")).Controls,
                 IsPostBack ? ((DropDownList)Form.FindControl("ddlLanguage")).SelectedValue : (Session["Culture"] != null ? Session["Culture"].ToString() : string.Empty));
 
             //Script
@@ -85,13 +84,13 @@ public partial class aspx_Setting : System.Web.UI.Page
                         "|" + CaseSensitive +
                         "|");
 
-        ResourceData.ResourceData.DeleteDataString(DataName);
-        ResourceData.ResourceData.WriteDataString(Line);
+        ResourceData.DeleteDataString(DataName);
+        ResourceData.WriteDataString(Line);
 
         string TimeOut = string.Empty;
         try { TimeOut = Convert.ToInt16(txtTimeout.Text).ToString(); }
         catch { }
-        ResourceData.ResourceData.WriteTimeout(TimeOut);
+        ResourceData.WriteTimeout(TimeOut);
 
         if (exists)
             Response.Redirect("~\\aspx\\Attendance.aspx");
