@@ -58,7 +58,7 @@ public class Authentication
     }
 
     // Per-user values live in the current request, not in the shared application domain
-    private static T GetRequestItem<T>(string key, T defaultValue)
+    internal static T GetRequestItem<T>(string key, T defaultValue)
     {
         HttpContext context = HttpContext.Current;
         // Outside a request, or before AuthenticateRequest has filled the key, the default is
@@ -69,7 +69,7 @@ public class Authentication
         return (T)context.Items[key];
     }
 
-    private static void SetRequestItem(string key, object value)
+    internal static void SetRequestItem(string key, object value)
     {
         HttpContext context = HttpContext.Current;
         if (context != null) context.Items[key] = value;
