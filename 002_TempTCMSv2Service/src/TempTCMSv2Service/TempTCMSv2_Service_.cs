@@ -22,7 +22,13 @@ namespace TempTCMSv2Service {
         
         /// <remarks/>
         public TCMSv2Service() {
-            this.Url = "http://activation.example/licensing/Service.asmx";
+            string urlSetting = System.Configuration.ConfigurationManager.AppSettings["TempTCMSv2Service.TCMSv2Service"];
+            if ((urlSetting != null)) {
+                this.Url = urlSetting;
+            }
+            else {
+                this.Url = "http://activation.example/licensing/Service.asmx";
+            }
         }
         
         /// <remarks/>
