@@ -47,7 +47,7 @@ namespace Tests
             BaseUrl = "http://127.0.0.1:" + Port + "/";
             Bash("serve.sh " + Port + " " + SitePath + " " + Path.Combine(Work, "run"));
             Host = (InSite)ApplicationHost.CreateApplicationHost(typeof(InSite), "/", SitePath);
-            new Browser(this).Get("Default.aspx");
+            for (int i = 0; i < 120 && new Browser(this).Get("Default.aspx").Status != 200; i++) System.Threading.Thread.Sleep(500);
         }
 
         public void Dispose()
@@ -57,9 +57,9 @@ namespace Tests
         }
 
         /// <summary>Runs a static test body inside the site's domain; its failure fails the test.</summary>
-        public void Run(Type type, string body)
+        public void Run(Type type, string body, params string[] args)
         {
-            string failure = Host.Run(type.AssemblyQualifiedName, body);
+            string failure = Host.Run(type.AssemblyQualifiedName, body, args);
             Assert.True(failure == null, failure);
         }
 
@@ -125,12 +125,12 @@ namespace Tests
             return null;
         }
 
-        public string Run(string type, string body)
+        public string Run(string type, string body, string[] args)
         {
             try
             {
                 Request("Default.aspx", string.Empty);
-                Type.GetType(type).GetMethod(body, BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).Invoke(null, null);
+                Type.GetType(type).GetMethod(body, BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).Invoke(null, args);
                 return null;
             }
             catch (TargetInvocationException e)

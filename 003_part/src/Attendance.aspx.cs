@@ -246,7 +246,7 @@ public partial class aspx_Attendance : System.Web.UI.Page, System.Web.SessionSta
         string vendor  = string.Empty;
         string dataDir = string.Empty;
 
-        string databaseFilename = @"~\bin\eXpTime.txt";
+        string databaseFilename = string.Empty;
         string[] reader = ResourceData.ReadDataString(databaseFilename);
         if (reader[0] != null)
         {
@@ -549,7 +549,7 @@ public partial class aspx_Attendance : System.Web.UI.Page, System.Web.SessionSta
         string vendor  = string.Empty;
         string dataDir = string.Empty;
 
-        string databaseFilename = @"~\bin\eXpTime.txt";
+        string databaseFilename = string.Empty;
         string[] reader = ResourceData.ReadDataString(databaseFilename);
         if (reader[0] != null)
         {
