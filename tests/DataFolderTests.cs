@@ -37,7 +37,7 @@ namespace Tests
             Assert.EndsWith("/aspx/Login.aspx", browser.Location);
         }
 
-        private static void NoDataFolder()
+        internal static void NoDataFolder()
         {
             ResourceData.DeleteDataString("VFP");
         }

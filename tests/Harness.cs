@@ -183,7 +183,7 @@ namespace Tests
 
         public Browser SignedIn(string userData, string role)
         {
-            Cookies.Add(new Cookie(".TCMSv2", site.Host.Cookie(userData, role), "/", "127.0.0.1"));
+            Cookies.SetCookies(new Uri(site.BaseUrl), ".TCMSv2=" + site.Host.Cookie(userData, role) + "; path=/");
             return this;
         }
 

@@ -23,6 +23,7 @@ namespace Tests
             Assert.Contains("<option value=\"TM\">This Month</option>", browser.Html);
             Assert.Contains("<option value=\"LM\">Last Month</option>", browser.Html);
 
+            site.Run(typeof(DataFolderTests), nameof(DataFolderTests.NoDataFolder));
             browser.Get("DataConfig.aspx");
             Assert.Equal(200, browser.Status);
             Assert.Contains("name=\"txtDataSource\"", browser.Html);
