@@ -109,6 +109,13 @@ namespace Tests
             Refused(LoginPage.SignIn("User", "12", "1", string.Empty, "btnLogin"), "errNoLogin");
         }
 
+        /// <summary>After NewPassword.aspx saved "n3w" for 000002.</summary>
+        internal static void NewPasswordSignsIn()
+        {
+            LoginPage.SignIn("User", "2", "n3w", string.Empty, "btnLogin");
+            SignedIn("/aspx/Attendance.aspx", "000002|Bob Lin|||||", "User");
+        }
+
         [Fact]
         public void FingerprintPasswordAndPrivilegeMakeAnAdmin()
         {
