@@ -199,7 +199,7 @@ namespace Tests
         public Browser Post(params string[] fields)
         {
             Dictionary<string, string> form = new Dictionary<string, string>();
-            foreach (Match input in Regex.Matches(Html, "<input[^>]*>"))
+            foreach (Match input in Regex.Matches(Html, Input))
             {
                 string name = Attribute(input.Value, "name"), type = Attribute(input.Value, "type");
                 if (name != null && type != "submit" && type != "button") form[name] = Attribute(input.Value, "value") ?? string.Empty;
@@ -226,9 +226,12 @@ namespace Tests
         /// <summary>The value of the input whose id ends with the given name.</summary>
         public string Value(string id)
         {
-            Match input = Regex.Match(Html, "<input[^>]* id=\"([^\"]*_)?" + id + "\"[^>]*>");
+            Match input = Regex.Match(Html, Input.Replace("*>", "*? id=\"([^\"]*_)?" + id + "\"(?:[^>\"]|\"[^\"]*\")*>"));
             return input.Success ? Attribute(input.Value, "value") : null;
         }
+
+        /// <summary>An input tag, whose quoted values may hold '>'.</summary>
+        private const string Input = "<input(?:[^>\"]|\"[^\"]*\")*>";
 
         private string FullName(string name)
         {

@@ -22,11 +22,12 @@ public partial class MasterPage : System.Web.UI.MasterPage
 
     private object previousCulture;
     //==============================================================================================================================
-    protected void Page_Load(object sender, EventArgs e)
+    protected void Page_Init(object sender, EventArgs e)
     {
         if (!IsPostBack)
         {
-            // The language chosen before, else the one the TCMSv2 cookie keeps
+            // The language chosen before, else the one the TCMSv2 cookie keeps, selected before
+            // the content page loads
             HttpCookie aCookie = Request.Cookies["TCMSv2"];
             string culture = Session["Culture"] != null ? Session["Culture"].ToString() :
                 (aCookie == null || aCookie["CULTURE"] == null) ? "en-US" : aCookie["CULTURE"];
@@ -34,7 +35,10 @@ public partial class MasterPage : System.Web.UI.MasterPage
             if (ddlLanguage.Items.FindByValue(culture) != null)
                 ddlLanguage.SelectedValue = culture;
         }
+    }
 
+    protected void Page_Load(object sender, EventArgs e)
+    {
         previousCulture = Session["Culture"];
         KeepCulture();
 

@@ -10,7 +10,7 @@
             <td><asp:Label ID="txtUserName" runat="server" /></td>
         </tr>
         <tr>
-            <td><asp:Label ID="lblPassword" runat="server" Text="New Password" /></td>
+            <td><asp:Label ID="lblNewPassword" runat="server" Text="New Password" /></td>
             <td><asp:TextBox ID="txtUserPW" runat="server" TextMode="Password" /></td>
         </tr>
         <tr>

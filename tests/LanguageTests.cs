@@ -1,0 +1,67 @@
+using System;
+using System.Globalization;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>The master page's language list and the idle timeout, over HTTP.</summary>
+    [Collection("site")]
+    public class LanguageTests
+    {
+        private readonly Site site;
+
+        public LanguageTests(Site site)
+        {
+            this.site = site;
+        }
+
+        [Fact]
+        public void SignedOutPageSpeaksTheChosenLanguage()
+        {
+            site.Host.UseDataFolder(site.DataFolder("language"), "0");
+            Browser browser = new Browser(site);
+            browser.Path = "aspx/Login.aspx";
+            browser.Post("__EVENTTARGET", "ctl00$ContentPlaceHolder1$btnLogin", "ctl00$ddlLanguage", "zh-TW",
+                "ctl00$ContentPlaceHolder1$txtUserID", "1", "ctl00$ContentPlaceHolder1$txtUserPW", "wrong");
+            Assert.Contains("<td style=\"color: red\" colspan=\"2\">工號或密碼錯誤。</td>", browser.Html);
+            Assert.Contains(">登入</a>", browser.Html);
+            Assert.Equal("CULTURE=zh-TW", browser.Cookies.GetCookies(new Uri(site.BaseUrl))["TCMSv2"].Value);
+        }
+
+        [Fact]
+        public void AttendanceFollowsTheLanguageList()
+        {
+            site.Host.UseDataFolder(site.DataFolder("attendance-language"), "0");
+            Browser browser = new Browser(site).SignedIn("000002|Bob Lin|||||", "User").Get("aspx/Attendance.aspx");
+            Assert.Contains(">This Week</option>", browser.Html);
+
+            browser.Post("__EVENTTARGET", "ctl00$ddlLanguage", "ddlLanguage", "zh-TW");
+            Assert.EndsWith("/aspx/Attendance.aspx", browser.Location);
+            browser.Get("aspx/Attendance.aspx");
+            Assert.Contains(">本週</option>", browser.Html);
+            Assert.Contains(">登出</span>", browser.Html);
+            browser.Post("__EVENTTARGET", "ddlPeriod", "ddlPeriod", "TM");
+            Assert.Contains(">上班</th>", browser.Html);
+            string weekday = new DateTime(DateTime.Now.Year, DateTime.Now.Month, 1).ToString("dddd", new CultureInfo("zh-TW"));
+            Assert.Contains("<td>" + weekday + "</td>", browser.Html);
+
+            browser.Post("__EVENTTARGET", "ctl00$ddlLanguage", "ddlLanguage", "en-US");
+            browser.Get("aspx/Attendance.aspx");
+            Assert.Contains(">This Week</option>", browser.Html);
+            Assert.Contains(">Sign Out</span>", browser.Html);
+        }
+
+        [Fact]
+        public void SignedInPagesCarryTheIdleTimeout()
+        {
+            site.Host.UseDataFolder(site.DataFolder("timeout"), "5");
+            Browser browser = new Browser(site).SignedIn("000001|Alice Chen|||||", "Admin");
+            foreach (string page in new[] { "aspx/Attendance.aspx", "aspx/NewPassword.aspx", "aspx/Setting.aspx" })
+            {
+                Assert.Equal("<meta http-equiv=\"refresh\" content=\"300;url=../Logout.aspx\" />", browser.Get(page).Value("hidHTML"));
+            }
+            site.Host.UseDataFolder(site.DataFolder("timeout"), "0");
+            Assert.Null(browser.Get("aspx/Attendance.aspx").Value("hidHTML"));
+        }
+    }
+}
