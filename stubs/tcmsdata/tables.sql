@@ -1,7 +1,7 @@
 -- Stand-in for the TCMSv2 data folder that the desktop program writes (Visual FoxPro tables).
 -- The tables and columns the viewer reads, for the OleDb stand-in (SQLite file tables.db in the
 -- data folder), with a few sample rows: two staff and a department account in one department,
--- and attendance in the current month.
+-- and attendance on the last three days.
 CREATE TABLE badge (BadgeNo CHAR(6), BadgeName CHAR(30), Password CHAR(10), Dept CHAR(20), Expired DATE, Suspend BOOLEAN);
 CREATE TABLE dept_tbl (Dept CHAR(20), BadgeNo CHAR(6));
 CREATE TABLE fptmp (BadgeNo CHAR(6), Privilege NUMERIC, Password CHAR(10), Fp0 TEXT, Fp1 TEXT, Fp2 TEXT, Fp3 TEXT, Fp4 TEXT, Fp5 TEXT, Fp6 TEXT, Fp7 TEXT, Fp8 TEXT, Fp9 TEXT);
@@ -28,7 +28,7 @@ INSERT INTO badge VALUES ('000002', 'Bob Lin', '2222', 'Office', NULL, 0);
 INSERT INTO badge VALUES ('000100', 'Office', 'office', 'Office', NULL, 0);
 INSERT INTO fptmp (BadgeNo, Privilege, Password) VALUES ('000001', 3, 'admin');
 INSERT INTO fptmp (BadgeNo, Privilege, Password) VALUES ('000002', 0, '');
-INSERT INTO attend SELECT b.BadgeNo, date('now', 'start of month', d.n || ' days'),
+INSERT INTO attend SELECT b.BadgeNo, date('now', '-' || d.n || ' days'),
     '08:0' || d.n, 1, 0, 0, '', '12:00', 1, 0, 0, '', '13:00', 1, 0, 0, '',
     '17:3' || d.n, d.n = 2, 0, 0, '', '', 0, 0, 0, '', '', 0, 0, 0, '', 8, 0, 0, 0
     FROM badge b, (SELECT 0 AS n UNION SELECT 1 UNION SELECT 2) d WHERE b.BadgeNo IN ('000001', '000002');
