@@ -94,7 +94,7 @@ namespace Tests
             foreach (string folder in Directory.GetDirectories(from)) Copy(folder, Path.Combine(to, Path.GetFileName(folder)));
         }
 
-        private static int FreePort()
+        internal static int FreePort()
         {
             TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
@@ -105,13 +105,57 @@ namespace Tests
 
         private static void Bash(string arguments)
         {
-            ProcessStartInfo start = new ProcessStartInfo("bash", Path.Combine(Root, arguments)) { UseShellExecute = false };
-            using (Process process = Process.Start(start)) process.WaitForExit();
+            Run("bash", Path.Combine(Root, arguments));
+        }
+
+        internal static void Run(string program, string arguments)
+        {
+            using (Process process = Process.Start(new ProcessStartInfo(program, arguments) { UseShellExecute = false })) process.WaitForExit();
+        }
+    }
+
+    /// <summary>
+    /// A MariaDB server for ResourceData's MySql provider, on a free port over a throwaway data
+    /// folder, with the database tcms and its user reached over TCP.
+    /// </summary>
+    public class MariaDb : IDisposable
+    {
+        public const string Catalog = "tcms", User = "tcms", Password = "tcms-secret";
+        public readonly string Folder = Path.Combine(Path.GetTempPath(), "tcmsv2-mariadb-" + Process.GetCurrentProcess().Id);
+        public readonly string Server;
+        private readonly Process server;
+
+        public MariaDb()
+        {
+            Directory.CreateDirectory(Folder);
+            int port = Site.FreePort();
+            Server = "127.0.0.1;port=" + port;
+            Site.Run("mariadb-install-db", "--no-defaults --datadir=" + Folder + "/data --user=root --auth-root-authentication-method=normal --skip-test-db");
+            server = Process.Start(new ProcessStartInfo("mariadbd", "--no-defaults --datadir=" + Folder + "/data --socket=" + Folder + "/sock --port=" + port
+                + " --bind-address=127.0.0.1 --user=root --pid-file=" + Folder + "/pid") { UseShellExecute = false, RedirectStandardError = true });
+            server.ErrorDataReceived += delegate { };
+            server.BeginErrorReadLine();
+            for (int i = 0; i < 100 && !File.Exists(Folder + "/sock"); i++) System.Threading.Thread.Sleep(200);
+            Site.Run("mariadb", "--no-defaults -S " + Folder + "/sock -uroot -e \"CREATE DATABASE " + Catalog + "; CREATE USER '" + User + "'@'127.0.0.1' IDENTIFIED BY '"
+                + Password + "'; GRANT ALL ON " + Catalog + ".* TO '" + User + "'@'127.0.0.1';\"");
+        }
+
+        /// <summary>The data string of ResourceData's Ex forms.</summary>
+        public string DataString(string password)
+        {
+            return "test|MySql|" + Server + "|" + Catalog + "|" + User + "|" + password;
+        }
+
+        public void Dispose()
+        {
+            server.Kill();
+            server.WaitForExit();
+            try { Directory.Delete(Folder, true); } catch (IOException) { }
         }
     }
 
     [CollectionDefinition("site")]
-    public class SiteCollection : ICollectionFixture<Site>
+    public class SiteCollection : ICollectionFixture<Site>, ICollectionFixture<MariaDb>
     {
     }
 

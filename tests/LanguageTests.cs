@@ -42,7 +42,7 @@ namespace Tests
             Assert.Contains(">登出</span>", browser.Html);
             browser.Post("__EVENTTARGET", "ddlPeriod", "ddlPeriod", "TM");
             Assert.Contains(">上班</th>", browser.Html);
-            string weekday = new DateTime(DateTime.Now.Year, DateTime.Now.Month, 1).ToString("dddd", new CultureInfo("zh-TW"));
+            string weekday = DateTime.Now.ToString("dddd", new CultureInfo("zh-TW"));
             Assert.Contains("<td>" + weekday + "</td>", browser.Html);
 
             browser.Post("__EVENTTARGET", "ctl00$ddlLanguage", "ddlLanguage", "en-US");
