@@ -270,8 +270,12 @@ namespace Tests
         /// <summary>The value of the input whose id ends with the given name.</summary>
         public string Value(string id)
         {
-            Match input = Regex.Match(Html, Input.Replace("*>", "*? id=\"([^\"]*_)?" + id + "\"(?:[^>\"]|\"[^\"]*\")*>"));
-            return input.Success ? Attribute(input.Value, "value") : null;
+            foreach (Match input in Regex.Matches(Html, Input))
+            {
+                string inputId = Attribute(input.Value, "id");
+                if (inputId == id || (inputId != null && inputId.EndsWith("_" + id))) return Attribute(input.Value, "value");
+            }
+            return null;
         }
 
         /// <summary>An input tag, whose quoted values may hold '>'.</summary>

@@ -60,12 +60,11 @@ namespace Tests
                 page.txtUserID.Text = id;
                 page.txtUserPW.Text = password;
                 page.hidUserFP.Value = fingerprint;
-                LinkButton sender = button == "btnScan" ? page.btnScan : button == "btnFirstTime" ? page.btnFirstTime : page.btnLogin;
                 try
                 {
-                    if (button == "btnScan") page.btnScan_Click(sender, EventArgs.Empty);
-                    else if (button == "btnFirstTime") page.btnFirstTime_Click(sender, EventArgs.Empty);
-                    else page.btnLogin_Click(sender, EventArgs.Empty);
+                    if (button == "btnScan") page.btnScan_Click(page.btnScan, EventArgs.Empty);
+                    else if (button == "btnFirstTime") page.btnFirstTime_Click(page.btnFirstTime, EventArgs.Empty);
+                    else page.btnLogin_Click(page.btnLogin, EventArgs.Empty);
                 }
                 catch (ThreadAbortException)
                 {
