@@ -25,7 +25,7 @@ namespace Tests
     public class Site : IDisposable
     {
         public static readonly string Root = FindRoot(AppDomain.CurrentDomain.BaseDirectory);
-        public readonly string Work = Path.Combine(Path.GetTempPath(), "tcmsv2-tests-" + Process.GetCurrentProcess().Id);
+        public readonly string Work = Path.Combine(Path.GetTempPath(), "TCMSv2-Tests-" + Process.GetCurrentProcess().Id);
         public readonly string SitePath;
         public readonly string BaseUrl;
         public readonly int Port;

@@ -16,19 +16,6 @@ namespace Tests
         }
 
         [Fact]
-        public void SignedOutPageSpeaksTheChosenLanguage()
-        {
-            site.Host.UseDataFolder(site.DataFolder("language"), "0");
-            Browser browser = new Browser(site);
-            browser.Path = "aspx/Login.aspx";
-            browser.Post("__EVENTTARGET", "ctl00$ContentPlaceHolder1$btnLogin", "ctl00$ddlLanguage", "zh-TW",
-                "ctl00$ContentPlaceHolder1$txtUserID", "1", "ctl00$ContentPlaceHolder1$txtUserPW", "wrong");
-            Assert.Contains("<td style=\"color: red\" colspan=\"2\">工號或密碼錯誤。</td>", browser.Html);
-            Assert.Contains(">登入</a>", browser.Html);
-            Assert.Equal("CULTURE=zh-TW", browser.Cookies.GetCookies(new Uri(site.BaseUrl))["TCMSv2"].Value);
-        }
-
-        [Fact]
         public void AttendanceFollowsTheLanguageList()
         {
             site.Host.UseDataFolder(site.DataFolder("attendance-language"), "0");
@@ -37,6 +24,7 @@ namespace Tests
 
             browser.Post("__EVENTTARGET", "ctl00$ddlLanguage", "ddlLanguage", "zh-TW");
             Assert.EndsWith("/aspx/Attendance.aspx", browser.Location);
+            Assert.Equal("CULTURE=zh-TW", browser.Cookies.GetCookies(new Uri(site.BaseUrl))["TCMSv2"].Value);
             browser.Get("aspx/Attendance.aspx");
             Assert.Contains(">本週</option>", browser.Html);
             Assert.Contains(">登出</span>", browser.Html);

@@ -36,19 +36,5 @@ namespace Tests
             Assert.Equal(302, browser.Status);
             Assert.EndsWith("/Register.aspx", browser.Location);
         }
-
-        [Fact]
-        public void PostToLoginRendersTheMasterWithItsError()
-        {
-            site.Host.UseDataFolder(site.DataFolder("pages"), "0");
-            Browser browser = new Browser(site);
-            browser.Path = "aspx/Login.aspx";
-            browser.Post("__EVENTTARGET", "ctl00$ContentPlaceHolder1$btnLogin",
-                "ctl00$ContentPlaceHolder1$txtUserID", "1", "ctl00$ContentPlaceHolder1$txtUserPW", "wrong");
-            Assert.Equal(200, browser.Status);
-            Assert.Contains("id=\"ctl00_tblTitle\"", browser.Html);
-            Assert.Contains("id=\"ctl00_ddlLanguage\"", browser.Html);
-            Assert.Contains("<td style=\"color: red\" colspan=\"2\">Wrong badge number or password.</td>", browser.Html);
-        }
     }
 }

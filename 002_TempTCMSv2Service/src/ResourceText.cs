@@ -26,9 +26,9 @@ public class ResourceText
     public static void InitializeResources()
     {
         //Use file based text for TextRes resources (locale)
-        string ApplicationPath = HttpContext.Current.Request.PhysicalApplicationPath.ToLower().Replace("\\", "/");
-        // Resources are read from the TextRes folder under the application root. The path is
-        // lower-cased and uses forward slashes.
+        string ApplicationPath = HttpContext.Current.Request.PhysicalApplicationPath.Replace("\\", "/");
+        // Resources are read from the TextRes folder under the application root. The path keeps
+        // its case and uses forward slashes.
         ApplicationPath += "TextRes/";
 
         // A null resource set type selects the default ResourceSet.
