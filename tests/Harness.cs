@@ -218,7 +218,8 @@ namespace Tests
         private readonly Site site;
         public readonly CookieContainer Cookies = new CookieContainer();
         public int Status;
-        public string Location = string.Empty, Html = string.Empty, Path = string.Empty;
+        public string Location = string.Empty, Html = string.Empty;
+        private string path = string.Empty;
 
         public Browser(Site site)
         {
@@ -264,7 +265,7 @@ namespace Tests
             {
                 body.Append((body.Length > 0 ? "&" : string.Empty) + HttpUtility.UrlEncode(field.Key) + "=" + HttpUtility.UrlEncode(field.Value));
             }
-            return Send(Path, body.ToString());
+            return Send(path, body.ToString());
         }
 
         /// <summary>The value of the input whose id ends with the given name.</summary>
@@ -295,7 +296,7 @@ namespace Tests
 
         private Browser Send(string path, string body)
         {
-            Path = path;
+            this.path = path;
             HttpWebRequest request = (HttpWebRequest)WebRequest.Create(site.BaseUrl + path);
             request.AllowAutoRedirect = false;
             request.CookieContainer = Cookies;
