@@ -63,7 +63,10 @@ namespace Tests
             Assert.DoesNotContain("id=\"ctl00_divChangeDate\"", browser.Html);
             Assert.DoesNotContain("id=\"ctl00_divSetting\"", browser.Html);
 
+            // The session ends while the page is open: its next postback starts a new one
+            browser.Cookies.SetCookies(new Uri(site.BaseUrl), "ASP.NET_SessionId=ended; path=/");
             browser.Post("__EVENTTARGET", "ddlPeriod", "ddlPeriod", "TM");
+            Assert.Equal(200, browser.Status);
             Assert.DoesNotContain(">Diff OT</th>", browser.Html);
             Assert.DoesNotContain("07:00", browser.Html);
             string[] first = Row(browser.Html, sunday.ToString("dd/MM/yyyy"));
@@ -143,6 +146,7 @@ namespace Tests
             Assert.Contains(">Bob Lin</span>", browser.Html);
             browser.Post("txtUserPW", "n3w", "btnSubmit", "Save");
             Assert.EndsWith("/aspx/Attendance.aspx", browser.Location);
+            Assert.DoesNotContain(site.Work + "/newpassword/tables.db", site.HostOpenFiles());
             site.Run(typeof(SignInTests), nameof(SignInTests.NewPasswordSignsIn));
 
             browser.Get("aspx/NewPassword.aspx").Post("btnCancel", "Cancel");

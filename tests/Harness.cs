@@ -63,6 +63,13 @@ namespace Tests
             Assert.True(failure == null, failure);
         }
 
+        /// <summary>The files that the real host holds open.</summary>
+        public string HostOpenFiles()
+        {
+            string fd = "/proc/" + File.ReadAllText(Path.Combine(Work, "run", "mono.pid")).Trim() + "/fd";
+            using (Process process = Process.Start(new ProcessStartInfo("ls", "-l " + fd) { UseShellExecute = false, RedirectStandardOutput = true })) return process.StandardOutput.ReadToEnd();
+        }
+
         /// <summary>A data folder made from stubs/tcmsdata/tables.sql and the given SQL.</summary>
         public string DataFolder(string name, params string[] sql)
         {

@@ -125,6 +125,7 @@ namespace Tests
         {
             LoginPage.SignIn("User", "10", "fpw", string.Empty, "btnLogin");
             SignedIn("/aspx/Attendance.aspx", "000010|Carol Wu|||||", "Admin");
+            Refused(LoginPage.SignIn("User", "10", string.Empty, string.Empty, "btnLogin"), "errNoLogin");
             LoginPage.SignIn("User", "1", "1111", string.Empty, "btnLogin");
             SignedIn("/aspx/Attendance.aspx", "000001|Alice Chen|||||", "Admin");
         }

@@ -20,7 +20,7 @@ public partial class aspx_Attendance : System.Web.UI.Page, System.Web.SessionSta
         ddlPeriod.Visible = (Session["DateFormat"] == null || Session["DateNow"] == null);
         ddlDate.Visible = !ddlPeriod.Visible;
 
-        if (!IsPostBack || Session["Culture"] != null || ((DropDownList)Form.FindControl("ddlLanguage")).SelectedValue != Session["Culture"].ToString())
+        if (!IsPostBack || Session["Culture"] != null || ((DropDownList)Form.FindControl("ddlLanguage")).SelectedValue != (string)Session["Culture"])
         {
             // SET UP PROFILE
 
@@ -474,15 +474,17 @@ public partial class aspx_Attendance : System.Web.UI.Page, System.Web.SessionSta
                     row.Cells[9].Font.Bold = (bool)dr["Done_c"];
                 }
             }
-
-            if (myConn != null)
-            {
-                myConn.Close();
-            }
         }
         catch (OleDbException err)
         {
             ltrException.Text = err.Message;
+        }
+        finally
+        {
+            if (myConn != null)
+            {
+                myConn.Close();
+            }
         }
     }
 
@@ -774,15 +776,17 @@ public partial class aspx_Attendance : System.Web.UI.Page, System.Web.SessionSta
                     row.Cells[8].Font.Bold = (bool)dr["Done_c"];
                 }
             }
-
-            if (myConn != null)
-            {
-                myConn.Close();
-            }
         }
         catch (OleDbException err)
         {
             ltrException.Text = err.Message;
+        }
+        finally
+        {
+            if (myConn != null)
+            {
+                myConn.Close();
+            }
         }
     }
 
@@ -861,15 +865,17 @@ public partial class aspx_Attendance : System.Web.UI.Page, System.Web.SessionSta
             {
                 i = Convert.ToInt16(ds.Tables["clkdata"].Rows[0]["ClkID"].ToString());
             }
-
-            if (myConn != null)
-            {
-                myConn.Close();
-            }
         }
         catch (OleDbException err)
         {
             ltrException.Text = err.Message;
+        }
+        finally
+        {
+            if (myConn != null)
+            {
+                myConn.Close();
+            }
         }
 
         return i;

@@ -82,12 +82,11 @@ public partial class aspx_Login : System.Web.UI.Page
         #region
         StrCnTemp =
         string.Format(
-                   ("Provider=" +
-                    DataProvider +
-                    ";Data Source=" +
-                    DataServer +
+                   ("Provider={0}" +
+                    ";Data Source={1}" +
                     "badge.dbf;" +
-                    "Mode=ReadWrite;")
+                    "Mode=ReadWrite;"),
+                    DataProvider, DataServer
                     );
         #endregion
         try
@@ -119,12 +118,14 @@ public partial class aspx_Login : System.Web.UI.Page
                     break;
                 }
             }
-
-            if (cnTemp != null) cnTemp.Close();
         }
         catch (OleDbException oledbEx)
         {
             ltrException.Text = oledbEx.Message;
+        }
+        finally
+        {
+            if (cnTemp != null) cnTemp.Close();
         }
     }
 
@@ -172,12 +173,11 @@ public partial class aspx_Login : System.Web.UI.Page
         #region
         StrCnTemp =
         string.Format(
-                   ("Provider=" +
-                    DataProvider +
-                    ";Data Source=" +
-                    DataServer +
+                   ("Provider={0}" +
+                    ";Data Source={1}" +
                     "badge.dbf;" +
-                    "Mode=ReadWrite;")
+                    "Mode=ReadWrite;"),
+                    DataProvider, DataServer
                     );
         #endregion
         try
@@ -238,7 +238,7 @@ public partial class aspx_Login : System.Web.UI.Page
                     if (hidUserFP.Value.Equals(string.Empty))
                     {
                         //==== 1. ID/Password ====
-                        exists = txtUserPW.Text.Equals(UserPW);
+                        exists = !UserPW.Equals(string.Empty) && txtUserPW.Text.Equals(UserPW);
                         if (!exists)
                         {
                             if (ds.Tables["fptmp"].Rows.Count.Equals(1))
@@ -274,11 +274,14 @@ public partial class aspx_Login : System.Web.UI.Page
             }
             if (LoginAs.Equals("Dept")) //==== 4. date ====
                 if (exists) Session["DateNow"] = System.DateTime.Now.Date;
-            if (cnTemp != null) cnTemp.Close();
         }
         catch (OleDbException oledbEx)
         {
             ltrException.Text = oledbEx.Message;
+        }
+        finally
+        {
+            if (cnTemp != null) cnTemp.Close();
         }
 
         if (exists)

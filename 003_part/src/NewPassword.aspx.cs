@@ -78,12 +78,11 @@ public partial class aspx_NewPassword : System.Web.UI.Page
         #region
         StrCnTemp =
         string.Format(
-                   ("Provider=" +
-                    DataProvider +
-                    ";Data Source=" +
-                    DataServer +
+                   ("Provider={0}" +
+                    ";Data Source={1}" +
                     "badge.dbf;" +
-                    "Mode=ReadWrite;")
+                    "Mode=ReadWrite;"),
+                    DataProvider, DataServer
                     );
         #endregion
         try
@@ -104,12 +103,14 @@ public partial class aspx_NewPassword : System.Web.UI.Page
             cmdTemp.ExecuteNonQuery();
 
             Response.Redirect("~\\aspx\\Attendance.aspx");
-
-            if (cnTemp != null) cnTemp.Close();
         }
         catch (OleDbException oledbEx)
         {
             ltrException.Text = oledbEx.Message;
+        }
+        finally
+        {
+            if (cnTemp != null) cnTemp.Close();
         }
     }
 
