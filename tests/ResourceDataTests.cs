@@ -59,14 +59,29 @@ namespace Tests
         [Fact]
         public void SignedInUserRunsOnOneConnection()
         {
-            site.Run(GetType(), nameof(SignedIn), database.Server);
+            site.Run(GetType(), nameof(SignedIn), database.Server, database.DataString(MariaDb.Password));
         }
 
-        private static void SignedIn(string server)
+        private static void SignedIn(string server, string data)
         {
+            object catalog = null;
+            Assert.True(ResourceData.ExecuteScalarEx("SELECT DATABASE()", null, ref catalog, data));
+            Assert.Equal(MariaDb.Catalog, catalog);
+            // The next request's identity names no catalog: it runs on none, not on the last one
+            InSite.Request("Default.aspx", string.Empty);
+            SignIn(new FormsAuthenticationTicket(1, "provider=MySql|server=" + server + "|userid=" + MariaDb.User + "|password=" + MariaDb.Password + "|||", DateTime.Now, DateTime.Now.AddHours(1), false, "Admin"));
+            Assert.True(ResourceData.ExecuteScalar("SELECT DATABASE()", null, ref catalog));
+            Assert.Equal(DBNull.Value, catalog);
+
+            HttpContext first = InSite.Request("Default.aspx", string.Empty);
             SignInTo(server);
             Assert.True(ResourceData.ExecuteNonQuery("DROP TABLE IF EXISTS shift; CREATE TABLE shift (name VARCHAR(20))", null));
             Assert.True(ResourceData.OpenConn());
+            // Another request's query between them leaves this request's connection open
+            InSite.Request("Default.aspx", string.Empty);
+            SignInTo(server);
+            Assert.True(ResourceData.DataSet(new DataSet(), "shift", "SELECT name FROM shift", null));
+            HttpContext.Current = first;
             Assert.True(ResourceData.ExecuteQuery("INSERT INTO shift VALUES (@name)", new object[,] { { "@name", "day" } }));
             Assert.True(ResourceData.ExecuteQuery("INSERT INTO shift VALUES (@name)", new object[,] { { "@name", "night" } }));
             Assert.True(ResourceData.CloseConn());

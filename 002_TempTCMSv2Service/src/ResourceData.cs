@@ -21,29 +21,74 @@ public class ResourceData
     public static string Exception = string.Empty;
     #endregion
 
-    // MySql 共用物件
-    private static MySqlConnection mysqlconn = null; // MySql 連線物件 
-    private static MySqlDataAdapter mysqlda = null; // MySql DataAdapter物件 
+    // MySql 共用物件, kept in the current request, so concurrent requests never share them
+    private static MySqlConnection mysqlconn // MySql 連線物件
+    {
+        get { return Authentication.GetRequestItem<MySqlConnection>("ResourceData.mysqlconn", null); }
+        set { Authentication.SetRequestItem("ResourceData.mysqlconn", value); }
+    }
+    private static MySqlDataAdapter mysqlda // MySql DataAdapter物件
+    {
+        get { return Authentication.GetRequestItem<MySqlDataAdapter>("ResourceData.mysqlda", null); }
+        set { Authentication.SetRequestItem("ResourceData.mysqlda", value); }
+    }
     private static MySqlCommand mysqlcmd = null; // MySql Command物件
 
-    // SQL Server 共用物件
-    private static SqlConnection sqlconn = null; // SQL Server 連線物件 
-    private static SqlDataAdapter sqlda = null; // SQL Server DataAdapter 物件
+    // SQL Server 共用物件, kept in the current request as well
+    private static SqlConnection sqlconn // SQL Server 連線物件
+    {
+        get { return Authentication.GetRequestItem<SqlConnection>("ResourceData.sqlconn", null); }
+        set { Authentication.SetRequestItem("ResourceData.sqlconn", value); }
+    }
+    private static SqlDataAdapter sqlda // SQL Server DataAdapter 物件
+    {
+        get { return Authentication.GetRequestItem<SqlDataAdapter>("ResourceData.sqlda", null); }
+        set { Authentication.SetRequestItem("ResourceData.sqlda", value); }
+    }
     private static SqlCommand sqlcmd = null; // SQL Server Command 物件 
 
-    private static string connstr = string.Empty; // 連線字串
+    private static string connstr // 連線字串
+    {
+        get { return Authentication.GetRequestItem("ResourceData.connstr", string.Empty); }
+        set { Authentication.SetRequestItem("ResourceData.connstr", value); }
+    }
 
     /// <summary>
     /// This is resolved when the type is first used, so that first use must happen during a web
     /// request that has an HttpContext.
     /// </summary>
     private static string _config = HttpContext.Current.Request.PhysicalApplicationPath + @"\Data.Config";
-    private static string _datastring = string.Empty;
-    private static string _provider = string.Empty;
-    private static string _server = string.Empty;
-    private static string _catelog = string.Empty;
-    private static string _userid = string.Empty;
-    private static string _password = string.Empty;
+    // The data string and the connection details below belong to the current request
+    private static string _datastring
+    {
+        get { return Authentication.GetRequestItem("ResourceData._datastring", string.Empty); }
+        set { Authentication.SetRequestItem("ResourceData._datastring", value); }
+    }
+    private static string _provider
+    {
+        get { return Authentication.GetRequestItem("ResourceData._provider", string.Empty); }
+        set { Authentication.SetRequestItem("ResourceData._provider", value); }
+    }
+    private static string _server
+    {
+        get { return Authentication.GetRequestItem("ResourceData._server", string.Empty); }
+        set { Authentication.SetRequestItem("ResourceData._server", value); }
+    }
+    private static string _catelog
+    {
+        get { return Authentication.GetRequestItem("ResourceData._catelog", string.Empty); }
+        set { Authentication.SetRequestItem("ResourceData._catelog", value); }
+    }
+    private static string _userid
+    {
+        get { return Authentication.GetRequestItem("ResourceData._userid", string.Empty); }
+        set { Authentication.SetRequestItem("ResourceData._userid", value); }
+    }
+    private static string _password
+    {
+        get { return Authentication.GetRequestItem("ResourceData._password", string.Empty); }
+        set { Authentication.SetRequestItem("ResourceData._password", value); }
+    }
 
     #region DataSource
     /// <summary>
@@ -72,8 +117,8 @@ public class ResourceData
         else if (HttpContext.Current.User.Identity.IsAuthenticated)
         {
             // The identity name carries the connection details as pipe-separated key=value pairs,
-            // for example "provider=SQL|server=...". Keys that are absent keep whatever value the
-            // static fields already held.
+            // for example "provider=SQL|server=...". Keys that are absent keep whatever value this
+            // request already gave them.
             new Authentication().AuthenticateRequest();
 
             string[] dsn = HttpContext.Current.User.Identity.Name.Split("|".ToCharArray());
@@ -549,8 +594,8 @@ public class ResourceData
         if (_provider.Equals("MySql"))
         {
             // Pooling is turned off, so every call opens a new physical connection.
-            connstr = string.Format("server=" + _server + ";user id=" + _userid +
-                "; password=" + _password + "; database=" + _catelog + "; pooling=false");
+            connstr = string.Format("server={0};user id={1}; password={2}; database={3}; pooling=false",
+                _server, _userid, _password, _catelog);
 
             mysqlconn = new MySqlConnection(connstr);
             try
@@ -572,11 +617,6 @@ public class ResourceData
                 }
                 mysqlda.Fill(ds, table);
 
-                if (mysqlconn != null)
-                {
-                    mysqlconn.Close();
-                }
-
                 // Only provider exceptions are caught. Their message goes to the static Exception
                 // field and the method returns false; any other exception propagates to the
                 // caller.
@@ -586,10 +626,17 @@ public class ResourceData
             {
                 Exception = ex.Message;
             }
+            finally
+            {
+                if (mysqlconn != null)
+                {
+                    mysqlconn.Close();
+                }
+            }
         }
         else if (_provider.Equals("SQL"))
         {
-            connstr = string.Format("Data Source=" + _server + ";Initial Catalog=" + _catelog + "; User Id=" + _userid + "; Password=" + _password);
+            connstr = string.Format("Data Source={0};Initial Catalog={1}; User Id={2}; Password={3}", _server, _catelog, _userid, _password);
             sqlconn = new SqlConnection(connstr);
             try
             {
@@ -605,16 +652,18 @@ public class ResourceData
                 }
                 sqlda.Fill(ds, table);
 
-                if (sqlconn != null)
-                {
-                    sqlconn.Close();
-                }
-
                 return true;
             }
             catch (SqlException ex)
             {
                 Exception = ex.Message;
+            }
+            finally
+            {
+                if (sqlconn != null)
+                {
+                    sqlconn.Close();
+                }
             }
         }
 
@@ -637,8 +686,8 @@ public class ResourceData
 
         if (_provider.Equals("MySql"))
         {
-            connstr = string.Format("server=" + _server + ";user id=" + _userid +
-                "; password=" + _password + "; database=" + _catelog + "; pooling=false");
+            connstr = string.Format("server={0};user id={1}; password={2}; database={3}; pooling=false",
+                _server, _userid, _password, _catelog);
 
             mysqlconn = new MySqlConnection(connstr);
             try
@@ -656,21 +705,23 @@ public class ResourceData
                 }
                 mysqlcmd.ExecuteNonQuery();
 
-                if (mysqlconn != null)
-                {
-                    mysqlconn.Close();
-                }
-
                 return true;
             }
             catch (MySqlException ex)
             {
                 Exception = ex.Message;
             }
+            finally
+            {
+                if (mysqlconn != null)
+                {
+                    mysqlconn.Close();
+                }
+            }
         }
         else if (_provider.Equals("SQL"))
         {
-            connstr = string.Format("Data Source=" + _server + ";Initial Catalog=" + _catelog + "; User Id=" + _userid + "; Password=" + _password);
+            connstr = string.Format("Data Source={0};Initial Catalog={1}; User Id={2}; Password={3}", _server, _catelog, _userid, _password);
             sqlconn = new SqlConnection(connstr);
             try
             {
@@ -687,16 +738,18 @@ public class ResourceData
                 }
                 sqlcmd.ExecuteNonQuery();
 
-                if (sqlconn != null)
-                {
-                    sqlconn.Close();
-                }
-
                 return true;
             }
             catch (SqlException ex)
             {
                 Exception = ex.Message;
+            }
+            finally
+            {
+                if (sqlconn != null)
+                {
+                    sqlconn.Close();
+                }
             }
         }
 
@@ -719,8 +772,8 @@ public class ResourceData
 
         if (_provider.Equals("MySql"))
         {
-            connstr = string.Format("server=" + _server + ";user id=" + _userid +
-                "; password=" + _password + "; database=" + _catelog + "; pooling=false");
+            connstr = string.Format("server={0};user id={1}; password={2}; database={3}; pooling=false",
+                _server, _userid, _password, _catelog);
 
             mysqlconn = new MySqlConnection(connstr);
             try
@@ -738,21 +791,23 @@ public class ResourceData
                 }
                 obj = mysqlcmd.ExecuteScalar();
 
-                if (mysqlconn != null)
-                {
-                    mysqlconn.Close();
-                }
-
                 return true;
             }
             catch (MySqlException ex)
             {
                 Exception = ex.Message;
             }
+            finally
+            {
+                if (mysqlconn != null)
+                {
+                    mysqlconn.Close();
+                }
+            }
         }
         else if (_provider.Equals("SQL"))
         {
-            connstr = string.Format("Data Source=" + _server + ";Initial Catalog=" + _catelog + "; User Id=" + _userid + "; Password=" + _password);
+            connstr = string.Format("Data Source={0};Initial Catalog={1}; User Id={2}; Password={3}", _server, _catelog, _userid, _password);
             sqlconn = new SqlConnection(connstr);
             try
             {
@@ -769,16 +824,18 @@ public class ResourceData
                 }
                 obj = sqlcmd.ExecuteScalar();
 
-                if (sqlconn != null)
-                {
-                    sqlconn.Close();
-                }
-
                 return true;
             }
             catch (SqlException ex)
             {
                 Exception = ex.Message;
+            }
+            finally
+            {
+                if (sqlconn != null)
+                {
+                    sqlconn.Close();
+                }
             }
         }
 
@@ -794,7 +851,7 @@ public class ResourceData
     /// </summary>
     public static bool OpenConn()
     {
-        // OpenConn, ExecuteQuery and CloseConn share the static connection, so a series of
+        // OpenConn, ExecuteQuery and CloseConn share the request's connection, so a series of
         // statements runs on one open connection. OpenConn must come first.
         if (!DataSource())
         {
@@ -803,8 +860,8 @@ public class ResourceData
 
         if (_provider.Equals("MySql"))
         {
-            connstr = string.Format("server=" + _server + ";user id=" + _userid +
-                "; password=" + _password + "; database=" + _catelog + "; pooling=false");
+            connstr = string.Format("server={0};user id={1}; password={2}; database={3}; pooling=false",
+                _server, _userid, _password, _catelog);
 
             mysqlconn = new MySqlConnection(connstr);
             try
@@ -820,7 +877,7 @@ public class ResourceData
         }
         else if (_provider.Equals("SQL"))
         {
-            connstr = string.Format("Data Source=" + _server + ";Initial Catalog=" + _catelog + "; User Id=" + _userid + "; Password=" + _password);
+            connstr = string.Format("Data Source={0};Initial Catalog={1}; User Id={2}; Password={3}", _server, _catelog, _userid, _password);
             sqlconn = new SqlConnection(connstr);
             try
             {
@@ -844,7 +901,7 @@ public class ResourceData
     /// </summary>
     public static bool CloseConn()
     {
-        // DataSource is consulted only to learn which static connection to close.
+        // DataSource is consulted only to learn which of the request's connections to close.
         if (!DataSource())
         {
             return false;
