@@ -1,5 +1,6 @@
 using System;
 using System.Globalization;
+using System.Web.UI.WebControls;
 using Xunit;
 
 namespace Tests
@@ -37,6 +38,24 @@ namespace Tests
             browser.Get("aspx/Attendance.aspx");
             Assert.Contains(">This Week</option>", browser.Html);
             Assert.Contains(">Sign Out</span>", browser.Html);
+        }
+
+        [Fact]
+        public void EmptyGridWithAnEditColumnIsTranslated()
+        {
+            site.Run(GetType(), nameof(EmptyGrid));
+        }
+
+        private static void EmptyGrid()
+        {
+            GridView grid = new GridView { AutoGenerateColumns = false };
+            grid.Columns.Add(new CommandField { ShowEditButton = true, HeaderText = "Edit" });
+            grid.DataSource = new string[0];
+            grid.DataBind();
+            Panel content = new Panel();
+            content.Controls.Add(grid);
+            ResourceText.ContentPlaceHolderString(content.Controls, "en-US");
+            Assert.Null(grid.HeaderRow);
         }
 
         [Fact]

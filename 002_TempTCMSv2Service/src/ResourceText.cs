@@ -300,10 +300,11 @@ public class ResourceText
                             ((System.Web.UI.WebControls.TemplateField)aGridView.Columns[i]).HeaderText);
                     }
                     else if (aGridView.Columns[i] is System.Web.UI.WebControls.CommandField &&
-                        ((System.Web.UI.WebControls.CommandField)aGridView.Columns[i]).ShowEditButton)
+                        ((System.Web.UI.WebControls.CommandField)aGridView.Columns[i]).ShowEditButton &&
+                        aGridView.HeaderRow != null)
                     {
-                        // The edit-column header is written into the header row's cell, so the
-                        // grid must already have a HeaderRow.
+                        // The edit-column header is written into the header row's cell, which a
+                        // grid bound to no rows does not have.
                         aGridView.HeaderRow.Cells[i].Text = GetString("btnEdit",
                             ((System.Web.UI.WebControls.CommandField)aGridView.Columns[i]).HeaderText);
                     }
