@@ -19,7 +19,7 @@ public class RensaBex
     public static string Model = string.Empty;
     public static string Serial_No = string.Empty;
     public static string Vendor = string.Empty;  
-    public static string MAC;
+    public static string MAC = string.Empty;
     public static string Product_ID = string.Empty;
     public static string Activation_Key = string.Empty;
 
@@ -375,9 +375,9 @@ public class RensaBex
         }
         else if (connection.StartsWith("COM"))
         {
-            // Only the single character after "COM" is read, so COM10 and higher parse as COM1. A
+            // Every character after "COM" is read, so COM10 and higher keep their number. A
             // non-digit there throws.
-            int com = System.Convert.ToInt16(connection.Substring(3, 1));
+            int com = System.Convert.ToInt16(connection.Substring(3));
             Connect_COM(id, com, baudrate, key);
         }
 
@@ -415,12 +415,9 @@ public class RensaBex
         {
             port = 4370;
         }
-        // A key of 0 leaves any password set by an earlier connect on the shared SDK object in
-        // place.
-        if (!key.Equals(0))
-        {
-            zk.SetCommPassword(key);
-        }
+        // The key is always set, 0 (no password) too, so no password set by an earlier connect
+        // on the shared SDK object stays in place.
+        zk.SetCommPassword(key);
         Connected = zk.Connect_Net(ip, port);
         if (Connected)
         {
@@ -444,10 +441,7 @@ public class RensaBex
         {
             Disconnect();
         }
-        if (!key.Equals(0))
-        {
-            zk.SetCommPassword(key);
-        }
+        zk.SetCommPassword(key);
         Connected = zk.Connect_Com(comm, device_no, baudrate);
         if (Connected)
         {
@@ -653,18 +647,24 @@ public class RensaBex
             // The device is disabled while its clock is set and always enabled again afterwards,
             // even if setting the time fails.
             DisableDevice();
-            if (timestr.Equals(string.Empty))
+            try
             {
-                result = zk.SetDeviceTime(Device_No);
+                if (timestr.Equals(string.Empty))
+                {
+                    result = zk.SetDeviceTime(Device_No);
+                }
+                else
+                {
+                    // Exactly six '|'-separated integers are needed. Fewer throw, and the device
+                    // is still enabled again before the exception reaches the caller.
+                    string[] time = timestr.Split('|');
+                    result = zk.SetDeviceTime2(Device_No, System.Convert.ToInt32(time[0]), System.Convert.ToInt32(time[1]), System.Convert.ToInt32(time[2]), System.Convert.ToInt32(time[3]), System.Convert.ToInt32(time[4]), System.Convert.ToInt32(time[5]));
+                }
             }
-            else
+            finally
             {
-                // Exactly six '|'-separated integers are needed. Fewer throw before EnableDevice
-                // runs, which leaves the device disabled.
-                string[] time = timestr.Split('|');
-                result = zk.SetDeviceTime2(Device_No, System.Convert.ToInt32(time[0]), System.Convert.ToInt32(time[1]), System.Convert.ToInt32(time[2]), System.Convert.ToInt32(time[3]), System.Convert.ToInt32(time[4]), System.Convert.ToInt32(time[5]));
+                EnableDevice();
             }
-            EnableDevice();
         }
 
         return result;
