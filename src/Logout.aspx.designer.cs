@@ -1,0 +1,24 @@
+using System.Web;
+using System.Web.Security;
+using System.Web.UI;
+using System.Web.UI.HtmlControls;
+using System.Web.UI.WebControls;
+using System.Web.UI.WebControls.WebParts;
+
+[System.Runtime.CompilerServices.CompilerGlobalScopeAttribute()]
+public partial class Logout : System.Web.UI.Page, System.Web.SessionState.IRequiresSessionState {
+    
+    protected global::System.Web.UI.WebControls.Literal ltrLogout;
+
+    protected new global::System.Web.Profile.DefaultProfile Profile {
+        get {
+            return ((global::System.Web.Profile.DefaultProfile)(this.Context.Profile));
+        }
+    }
+
+    protected global::System.Web.HttpApplication ApplicationInstance {
+        get {
+            return ((global::System.Web.HttpApplication)(this.Context.ApplicationInstance));
+        }
+    }
+}
