@@ -246,8 +246,7 @@ public partial class aspx_Attendance : System.Web.UI.Page, System.Web.SessionSta
         string vendor  = string.Empty;
         string dataDir = string.Empty;
 
-        string databaseFilename = string.Empty;
-        string[] reader = ResourceData.ReadDataString(databaseFilename);
+        string[] reader = ResourceData.ReadDataString(string.Empty);
         if (reader[0] != null)
         {
             for (int i = 0; i < reader.Length && reader[i] != null; i++)
@@ -271,7 +270,6 @@ public partial class aspx_Attendance : System.Web.UI.Page, System.Web.SessionSta
         OleDbCommand myCmd = null;
 
         DataSet ds = new DataSet();
-        DataView dv = null;
 
         string connectionString = string.Empty, strSQL = string.Empty;
 
@@ -435,8 +433,7 @@ public partial class aspx_Attendance : System.Web.UI.Page, System.Web.SessionSta
             }
 
             Session["DataSet"] = ds;
-            dv = ds.Tables["attend"].DefaultView;
-            GridView1.DataSource = dv;
+            GridView1.DataSource = ds.Tables["attend"].DefaultView;
             GridView1.AllowPaging = ddlDate.Visible;
             GridView1.DataBind();
             GridView1.Columns[0].Visible = ddlPeriod.Visible;
@@ -551,8 +548,7 @@ public partial class aspx_Attendance : System.Web.UI.Page, System.Web.SessionSta
         string vendor  = string.Empty;
         string dataDir = string.Empty;
 
-        string databaseFilename = string.Empty;
-        string[] reader = ResourceData.ReadDataString(databaseFilename);
+        string[] reader = ResourceData.ReadDataString(string.Empty);
         if (reader[0] != null)
         {
             for (int i = 0; i < reader.Length && reader[i] != null; i++)
@@ -576,7 +572,6 @@ public partial class aspx_Attendance : System.Web.UI.Page, System.Web.SessionSta
         OleDbCommand myCmd = null;
 
         DataSet ds = new DataSet();
-        DataView dv = null;
 
         string connectionString = string.Empty, strSQL = string.Empty;
 
@@ -740,8 +735,7 @@ public partial class aspx_Attendance : System.Web.UI.Page, System.Web.SessionSta
             }
 
             Session["DataSet"] = ds;
-            dv = ds.Tables["attend"].DefaultView;
-            GridView1.DataSource = dv;
+            GridView1.DataSource = ds.Tables["attend"].DefaultView;
             GridView1.DataBind();
             GridView1.Columns[11].Visible = ((decimal)ui_SchewDiffOt > 0 || (decimal)ui_SchedDiffOt > 0);
 

@@ -78,7 +78,6 @@ public partial class aspx_Login : System.Web.UI.Page
         string StrCnTemp = string.Empty;
         string StrCmdTemp = string.Empty;
 
-        DataColumn dc;
         #region
         StrCnTemp =
         string.Format(
@@ -102,9 +101,8 @@ public partial class aspx_Login : System.Web.UI.Page
             daTemp = new OleDbDataAdapter(StrCmdTemp, cnTemp);
 
             daTemp.Fill(ds, "dept");
-            foreach (DataColumn column in ds.Tables["dept"].Columns)
+            foreach (DataColumn dc in ds.Tables["dept"].Columns)
             {
-                dc = (DataColumn)column;
                 if (dc.ColumnName.ToLower().IndexOf("badgeno") >= 0)
                 {
                     foreach (DataRow dr in ds.Tables["dept"].Rows)
@@ -163,7 +161,7 @@ public partial class aspx_Login : System.Web.UI.Page
 
         bool exists = false;
         string User = ddlLoginAs.SelectedValue;
-        string UserID = "000000" + txtUserID.Text.ToString();
+        string UserID = "000000" + txtUserID.Text;
         UserID = UserID.Substring(UserID.Length - 6, 6);
         string UserName = string.Empty;
         string UserPW = string.Empty;

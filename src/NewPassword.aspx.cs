@@ -36,10 +36,8 @@ public partial class aspx_NewPassword : System.Web.UI.Page
             ResourceText.ContentPlaceHolderString(((ContentPlaceHolder)Form.FindControl("ContentPlaceHolder1")).Controls,
                 IsPostBack ? ((DropDownList)Form.FindControl("ddlLanguage")).SelectedValue : (Session["Culture"] != null ? Session["Culture"].ToString() : string.Empty));
 
-            {
-                //Script
-                hidHTML.Value = new Common().TimeoutHtml();
-            }
+            //Script
+            hidHTML.Value = new Common().TimeoutHtml();
         }
     }
 

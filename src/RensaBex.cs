@@ -847,7 +847,7 @@ public class RensaBex
             {
                 if (!verifytype.Equals(string.Empty))
                 {
-                    byte flagstr = System.Convert.ToByte(0);
+                    byte flagstr = 0;
                     int verify = GetVerifyType(verifytype);
                     // When a verify type is given, its result becomes the method's result, even
                     // though the basic info is already saved.

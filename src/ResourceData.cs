@@ -1023,8 +1023,7 @@ public class ResourceData
     {
         string query = string.Empty;
 
-        object[,] param = null;
-        param = new object[2, 2];
+        object[,] param = new object[2, 2];
         param[0, 0] = "@NewValue";
         param[0, 1] = newValue;
         param[1, 0] = "@OldValue";
@@ -1061,7 +1060,7 @@ public class ResourceData
 
         // The batch runs through ExecuteNonQuery, so it uses a fresh connection and the current
         // user's connection details.
-        if ((ExecuteNonQuery(query, param)))
+        if (ExecuteNonQuery(query, param))
         {
             return true;
         }

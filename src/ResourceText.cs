@@ -277,8 +277,7 @@ public class ResourceText
                     if (aGridView.Columns[i] is System.Web.UI.WebControls.BoundField)
                     {
                         System.Web.UI.WebControls.BoundField aBoundField = (System.Web.UI.WebControls.BoundField)aGridView.Columns[i];
-                        aBoundField.HeaderText = GetString(((System.Web.UI.WebControls.BoundField)aGridView.Columns[i]).DataField,
-                            ((System.Web.UI.WebControls.BoundField)aGridView.Columns[i]).HeaderText);
+                        aBoundField.HeaderText = GetString(aBoundField.DataField, aBoundField.HeaderText);
                         // "_DateTime" is tested before "_Date" because "_Date" matches both.
                         // IndexOf > 0 means a field that starts with the suffix does not match.
                         // Example format: "{0:dd/MM/yyyy HH:mm:ss}". HtmlEncode is off so that the
