@@ -1016,13 +1016,13 @@ public partial class aspx_Attendance : System.Web.UI.Page, System.Web.SessionSta
     protected void btnUserID_Click(object sender, EventArgs e)
     {
         string empid    = ((LinkButton)sender).Text;
-        string password = ((LinkButton)sender).CommandArgument;
+        string longName = ((LinkButton)sender).CommandArgument;
         string dept     = User.Identity.Name.Split('|')[2];
         string role     = (dept.Equals(string.Empty)) ? "Admin" : "Dept";
 
-        string cookiePath = empid + "|" + password + "|" + dept + "||||";
+        string userData = empid + "|" + longName + "|" + dept + "||||";
 
-        Response.Cookies.Add(new Authentication().AuthenticateCookie(cookiePath, role));
+        Response.Cookies.Add(new Authentication().AuthenticateCookie(userData, role));
 
         Session.Remove("DateNow");
 

@@ -67,7 +67,7 @@ public partial class DataConfig : System.Web.UI.Page
             return;
         }
 
-        bool fFirstTime = File.Exists(Request.PhysicalApplicationPath + @"\Data.Config");
+        bool fExists = File.Exists(Request.PhysicalApplicationPath + @"\Data.Config");
 
         string strConnection = txtDataSource.Text;
         string strDateBackup = string.Empty;
@@ -86,7 +86,7 @@ public partial class DataConfig : System.Web.UI.Page
         /*Save New Data*/
         ResourceData.WriteDataString(strResult);
 
-        if (fFirstTime)
+        if (fExists)
             Response.Redirect(@"~\aspx\Login.aspx");
     }
 }

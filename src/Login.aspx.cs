@@ -160,7 +160,7 @@ public partial class aspx_Login : System.Web.UI.Page
         string StrCmdTemp = string.Empty;
 
         bool exists = false;
-        string User = ddlLoginAs.SelectedValue;
+        string Dept = ddlLoginAs.SelectedValue;
         string UserID = "000000" + txtUserID.Text;
         UserID = UserID.Substring(UserID.Length - 6, 6);
         string UserName = string.Empty;
@@ -192,14 +192,14 @@ public partial class aspx_Login : System.Web.UI.Page
                  "                        WHERE Dept=?;");
                 #endregion
                 daTemp = new OleDbDataAdapter(StrCmdTemp, cnTemp);
-                daTemp.SelectCommand.Parameters.AddWithValue("Dept", User);
+                daTemp.SelectCommand.Parameters.AddWithValue("Dept", Dept);
                 daTemp.Fill(ds, "dept");
 
                 if (ds.Tables["dept"].Rows.Count.Equals(1))
                     UserID = ds.Tables["dept"].Rows[0]["BadgeNo"].ToString();
             }
             else
-                User = string.Empty;
+                Dept = string.Empty;
 
             if (LoginAs.Equals("User") || !UserID.Equals(string.Empty))
             {
@@ -285,7 +285,7 @@ public partial class aspx_Login : System.Web.UI.Page
         if (exists)
         {
             //****************************************************************
-            string UserData = UserID + "|" + UserName + "|" + User + "||||";
+            string UserData = UserID + "|" + UserName + "|" + Dept + "||||";
             string Role = LoginAs;
             Response.Cookies.Add(new Authentication().AuthenticateCookie(UserData, Role));
 
