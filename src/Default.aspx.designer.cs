@@ -1,10 +1,3 @@
-using System.Web;
-using System.Web.Security;
-using System.Web.UI;
-using System.Web.UI.HtmlControls;
-using System.Web.UI.WebControls;
-using System.Web.UI.WebControls.WebParts;
-
 [System.Runtime.CompilerServices.CompilerGlobalScopeAttribute()]
 public partial class _Default : System.Web.UI.Page, System.Web.SessionState.IRequiresSessionState {
     
